@@ -42,7 +42,7 @@ namespace FEAData
                                             ElementGroup element_group,
                                             FEADataSource data_source,
                                             bool registeringFieldFlag = true)
-            : base(pq, element_group, FEAField.FEAFieldType.ElementConstant, data_source, registeringFieldFlag)
+            : base(pq, element_group, FEAField.FEAFieldType.ElementVariable, data_source, registeringFieldFlag)
         {
             this._values = new List<Dictionary<int, Double[]>>();
         }
