@@ -10,10 +10,12 @@ namespace FEAData
 	public class FEATimeVaryingField : FEAField
 	{
 
+		[DataMember]
 		public int NumberOfTimeSteps { get; private set; }
 		/// <summary>
 		/// Keyed by time step; steps never set stay absent and GetField returns null for them.
 		/// </summary>
+		[DataMember]
 		private Dictionary<int,FEAField> fields;
 
 		public FEATimeVaryingField( PhysicalQuantity pq, ElementGroup element_group, FEAFieldType type, DataSource data_source, int numberOfTimeSteps, bool registeringFieldFlag = true ) : base(pq, element_group, type, data_source, registeringFieldFlag)
