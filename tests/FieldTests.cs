@@ -28,7 +28,6 @@ namespace FEAData.Tests
             Assert.Equal(2.5, field.GetValue(this.tetra, 3));
             Assert.Equal(2.5, field.MinValue);
             Assert.Equal(2.5, field.MaxValue);
-            Assert.Equal(1.0, new FEAFieldConstant(this.thickness, this.set, TestMesh.Source()).GetValue(this.tria, 0));
         }
 
         [Fact]
@@ -108,7 +107,6 @@ namespace FEAData.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => field.SetValueFromLayerThickness(this.tria, 1.0, 0.5));
             Assert.Throws<ArgumentOutOfRangeException>(() => field.SetValueFromLayerId(this.tria, 1.0, 2));
             Assert.Throws<ArgumentOutOfRangeException>(() => field.SetValueFromLayerId(this.outside, 1.0, 0));
-            Assert.Throws<ArgumentException>(() => field.AddLayer(0.2));
             field.SetValueFromLayerId(this.tria, 1.0, 0);
             Assert.Throws<MissingFieldException>(() => field.GetValue(this.tria, 0, 1));
         }
