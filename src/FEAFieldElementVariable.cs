@@ -19,13 +19,11 @@ namespace FEAData
 
 		public override double GetValue( Element e, int node_local_id )
 		{
-			// Indexing with a negative or too-large node id in the message below throws
-			// IndexOutOfRangeException before the MissingFieldException is built.
 			if (_values.ContainsKey(e.Id) && node_local_id >= 0 && node_local_id < _values[e.Id].Length)
 			{
 				return _values[e.Id][node_local_id];
 			}
-			throw new MissingFieldException(string.Format("Field {0} is missing data for element id {1}, node id {2}.", Name, e.Id, e.Nodes[node_local_id].Id));
+			throw new MissingFieldException(string.Format("Field {0} is missing data for element id {1}, local node id {2}.", Name, e.Id, node_local_id));
 		}
 
 		public FEAFieldElementVariable( PhysicalQuantity pq, ElementGroup element_group, FEADataSource data_source, bool registeringFieldFlag = true) : base(pq, element_group, FEAFieldType.ElementVariable, data_source, registeringFieldFlag )

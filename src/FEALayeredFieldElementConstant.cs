@@ -19,7 +19,7 @@ namespace FEAData
         {
             if (layer_id >= _values.Count)
             {
-                throw new System.MissingFieldException(String.Format("Field {0} is missing layer id {1} (thickness = {2}).", base.Name, layer_id, LayerNormalizedThicknesses[layer_id]));
+                throw new System.MissingFieldException(String.Format("Field {0} is missing layer id {1}.", base.Name, layer_id));
             }
             // layer_id is mapped through layerIndices to the insertion-ordered value set, as in
             // the variable field.

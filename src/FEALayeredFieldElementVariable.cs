@@ -18,11 +18,9 @@ namespace FEAData
 
         public override Double GetValue(Element e, Int32 node_local_id, Int32 layer_id)
         {
-            // A layer_id that is too large has no thickness to report, so building this message
-            // throws ArgumentOutOfRangeException from the list lookup instead.
             if (layer_id >= this._values.Count)
             {
-                throw new System.MissingFieldException(String.Format("Field {0} is missing layer id {1} (thickness = {2}).", base.Name, layer_id, this.LayerNormalizedThicknesses[layer_id]));
+                throw new System.MissingFieldException(String.Format("Field {0} is missing layer id {1}.", base.Name, layer_id));
             }
             else if (this._values[layerIndices[layer_id]].ContainsKey(e.Id) && node_local_id >= 0 && node_local_id < this._values[layerIndices[layer_id]][e.Id].Length)
             {
@@ -30,10 +28,8 @@ namespace FEAData
             }
             else
             {
-                // Formatting this message reads e.Nodes[node_local_id], so a node id out of range
-                // throws from that lookup instead.
-                throw new System.MissingFieldException(String.Format("Field {0} is missing data for element id {1}, node {2}, layer id {3} (thickness = {4}).",
-                    base.Name, e.Id, e.Nodes[node_local_id].Id, layer_id, this.LayerNormalizedThicknesses[layer_id]));
+                throw new System.MissingFieldException(String.Format("Field {0} is missing data for element id {1}, local node {2}, layer id {3} (thickness = {4}).",
+                    base.Name, e.Id, node_local_id, layer_id, this.LayerNormalizedThicknesses[layer_id]));
             }
         }
 

@@ -36,6 +36,8 @@ namespace FEAData
 			this.NumberOfTimeSteps = numberOfTimeSteps;
 			this.fields = new Dictionary<int, FEAField>();
 			this.fields.Add(0, f);
+			this.MinValue = f.MinValue;
+			this.MaxValue = f.MaxValue;
 
 			this.Freeze();
 		}
@@ -60,8 +62,8 @@ namespace FEAData
 			}
 
 			// The field being replaced is disposed, so callers must not keep using it after
-			// replacing it.
-			if (fields.ContainsKey(timeStep))
+			// replacing it; storing the same field again keeps it.
+			if (fields.ContainsKey(timeStep) && fields[timeStep] != field)
 			{
 				fields[timeStep].Dispose();
 			}
