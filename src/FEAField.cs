@@ -101,7 +101,7 @@ namespace FEAData
             dataSource = (FEADataSource)data_source;
             if (registeringFieldFlag)
             {
-                DataSourceManager.Instance.RegisterObject((Object)this, data_source);
+                DataSourceManager.Instance.RegisterObject(this, data_source);
                 HasRegisteredField = true;
             }
             else
