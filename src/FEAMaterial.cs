@@ -253,7 +253,7 @@ namespace FEAData
         /// Moves the counter past restored ids so new materials do not reuse them.
         /// </summary>
         [OnDeserialized]
-        private void OnDeserializing(StreamingContext context)
+        private void OnDeserialized(StreamingContext context)
         {
             if (this.Id >= current_id)
             {
